@@ -15,7 +15,7 @@ using syntax.DbFx;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Configuration.EnvironmentVariables;
 using Microsoft.Extensions.Configuration.Json;
-using Microsoft.Extensions.Configuration.Yaml;
+using NetEscapades.Configuration.Yaml;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -127,7 +127,9 @@ namespace ConfigurationBridge.Configuration.Intermediaries
         /// </summary>
         public static string GetConfigurationFile(string baseDir, string configurationFileName, bool isConstructorCall = true)
         {
-            string effectiveBaseDir = String.IsNullOrEmpty(baseDir) ? AppDomain.CurrentDomain.BaseDirectory : baseDir;
+            // Made absolute here, because the file providers would resolve a relative path against
+            // the program's folder rather than the working directory that the probes use.
+            string effectiveBaseDir = Path.GetFullPath(String.IsNullOrEmpty(baseDir) ? AppDomain.CurrentDomain.BaseDirectory : baseDir);
             string binPath = Path.Combine(effectiveBaseDir, "bin");
             string fileName = String.IsNullOrEmpty(configurationFileName) ? DefaultConfigurationFile : configurationFileName;
             bool fallbackUsed = false;
