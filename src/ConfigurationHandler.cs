@@ -20,6 +20,7 @@ using System;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Dynamic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -96,9 +97,9 @@ namespace ConfigurationBridge.Configuration.Intermediaries
         {
             ConfigurationBuilder configurationBuilder = new ConfigurationBuilder();
 
-            // Only a name ending in "yml" is read as YAML; every other name, ".yaml" included,
-            // goes to the JSON provider. Both providers are required and do not reload on change.
-            if (!String.IsNullOrEmpty(configurationFileName) && configurationFileName.EndsWith("yml"))
+            // Only a name ending in "yml" or "yaml" is read as YAML; every other name goes to the
+            // JSON provider. Both providers are required and do not reload on change.
+            if (!String.IsNullOrEmpty(configurationFileName) && (configurationFileName.EndsWith("yml") || configurationFileName.EndsWith("yaml")))
             {
                 configurationBuilder.AddYamlFile(GetConfigurationFile(baseDir, configurationFileName), false, false);
             }
@@ -416,7 +417,7 @@ namespace ConfigurationBridge.Configuration.Intermediaries
                 }
 
                 return (NumberFx.IsNumericType(typeof(T)) || typeof(T) == typeof(String) || typeof(T) == typeof(Boolean))
-                    ? (T)Convert.ChangeType(settingsValue.ResultString, typeof(T))
+                    ? (T)Convert.ChangeType(settingsValue.ResultString, typeof(T), CultureInfo.InvariantCulture)
                     : JsonConvert.DeserializeObject<T>(settingsValue.ResultString);
             }
             catch (Exception ex)
@@ -461,7 +462,7 @@ namespace ConfigurationBridge.Configuration.Intermediaries
                     : envOrKey;
                 // Dots and colons both become underscores, so "connections.api.internal.baseUrl"
                 // reads CONNECTIONS_API_INTERNAL_BASEURL.
-                variableAsStringResult.Env = variableAsStringResult.StrippedConfigKey.ToUpper()
+                variableAsStringResult.Env = variableAsStringResult.StrippedConfigKey.ToUpperInvariant()
                     .Replace('.', '_')
                     .Replace(':', '_');
                 // Slashes stand in for colons because a colon inside a configuration key name

@@ -36,11 +36,12 @@ public sealed class SqlConnectionConfiguration : ISqlConnectionConfiguration
       throw new Exception("FM360.Configuration.Intermediaries::SqlConnectionConfiguration: Either one of the following must be defined: DbDataSource, IDataSourceRegistry, IConfigurationHandler, IConfiguration");
     }
 
-    // The handler is tried first, with the primary key and a fallback connection-string name, then
-    // AppSettings; if both give null the constructor throws, so ConnectionString is never null
-    // afterwards.
+    // The data source's own string is taken first, then the handler, with the primary key and a
+    // fallback connection-string name, then AppSettings; if all give null the constructor throws,
+    // so ConnectionString is never null afterwards.
     this.ConnectionString
-      = configurationHandler?.GetEnvironmentOrConfigurationConnectionString(this.dbConnectionAppSettingsKey, this.fallbackDbConnectionSectionName)
+      = dataSource?.ConnectionString
+        ?? configurationHandler?.GetEnvironmentOrConfigurationConnectionString(this.dbConnectionAppSettingsKey, this.fallbackDbConnectionSectionName)
         ?? configuration?.GetSection("AppSettings")?.GetValue<string>(this.dbConnectionAppSettingsKey)
         ?? throw new Exception("FM360.Configuration.Intermediaries::SqlConnectionConfiguration: SqlConnectionString not defined")
         ;

@@ -1,3 +1,4 @@
+using System.Data.Common;
 using ConfigurationBridge.Configuration.Intermediaries;
 
 namespace ConfigurationBridge.Configuration.Tests;
@@ -54,5 +55,11 @@ public class ConnectionTests
 
         Assert.Equal("Server=sql;ProviderName=Microsoft.Data.SqlClient", sql.ConnectionString);
         Assert.Equal(("Microsoft.Data.SqlClient", 42, "acme"), (sql.InstanceDbProvider, sql.InstanceId, sql.InstanceName));
+        var fromSource = new SqlConnectionConfiguration(new SourceFactory().CreateDataSource("Server=source;ProviderName=Npgsql"));
+        Assert.Equal(("Server=source;ProviderName=Npgsql", "Npgsql"), (fromSource.ConnectionString, fromSource.InstanceDbProvider));
+    }
+
+    private class SourceFactory : DbProviderFactory
+    {
     }
 }

@@ -14,12 +14,14 @@ public class LoadingTests
         Assert.Equal("environment", handler.GetEnvironmentOrConfigurationVariable<string>("AppSettings:jsonOverlay"));
     }
 
-    [Fact]
-    public void LoadsYamlSettings()
+    [Theory]
+    [InlineData("settings.yml")]
+    [InlineData("settings.yaml")]
+    public void LoadsYamlSettings(string fileName)
     {
-        string dir = TestSettings.Write("settings.yml", "AppSettings:\n  customerName: acme\n");
+        string dir = TestSettings.Write(fileName, "AppSettings:\n  customerName: acme\n");
 
-        var handler = new ConfigurationHandler(dir, "settings.yml");
+        var handler = new ConfigurationHandler(dir, fileName);
 
         Assert.Equal("acme", handler.GetEnvironmentOrConfigurationVariable<string>("customerName"));
     }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using ConfigurationBridge.Configuration.Intermediaries;
 
 namespace ConfigurationBridge.Configuration.Tests;
@@ -7,10 +8,12 @@ public class LookupTests
     [Fact]
     public void LooksUpTypedValuesAndDefaults()
     {
-        var handler = TestSettings.Handler("""{"AppSettings": {"lookupPort": "8080", "lookupEnabled": "true", "lookupIds": "[1,2]"}}""");
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        var handler = TestSettings.Handler("""{"AppSettings": {"lookupPort": "8080", "lookupEnabled": "true", "lookupIds": "[1,2]", "lookupRate": "1.5"}}""");
 
         Assert.Equal(8080, handler.GetEnvironmentOrConfigurationVariable<int>("lookupPort"));
         Assert.True(handler.GetEnvironmentOrConfigurationVariable<bool>("lookupEnabled"));
+        Assert.Equal(1.5m, handler.GetEnvironmentOrConfigurationVariable<decimal>("lookupRate"));
         Assert.Equal(new List<int> { 1, 2 }, handler.GetEnvironmentOrConfigurationVariable<List<int>>("lookupIds"));
         Assert.Equal("none", handler.GetEnvironmentOrConfigurationVariable("lookupMissing", "none"));
         var result = handler.GetEnvironmentOrConfigurationVariableResultString("lookupPort", 0);
@@ -36,6 +39,7 @@ public class LookupTests
     [Fact]
     public void EnvironmentWinsAndMappingReplacesTheDerivedName()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
         Environment.SetEnvironmentVariable("CONNECTIONS_ENV_WINS", "environment");
         Environment.SetEnvironmentVariable("MAPPEDKEY", "derived");
         Environment.SetEnvironmentVariable("MAPPED_TEST_VARIABLE", "mapped");
