@@ -355,14 +355,14 @@ namespace ConfigurationBridge.Configuration.Intermediaries
             // Connections:database:<key>:connectionString. That form is searched only at its own
             // path, and its environment name comes from the part after the first colon, so "main"
             // reads DATABASE_MAIN_CONNECTIONSTRING.
-            VariableAsStringResult variableAsStringResult = GetEnvironmentOrConfigurationVariableResultString(envOrKey, 0);
+            VariableAsStringResult variableAsStringResult = GetEnvironmentOrConfigurationVariableResultString(envOrKey, (int)AppSettingsSourceSection.None);
 
             // Don't forget "database:" prefix convention if key isn't fully qualified already
             if (!variableAsStringResult.IsSuccess
                 && !envOrKey.Contains(":")
                 && !envOrKey.Contains("."))
                 variableAsStringResult = GetEnvironmentOrConfigurationVariableResultString(
-                    $"Connections:database:{envOrKey}:connectionString", 0);
+                    $"Connections:database:{envOrKey}:connectionString", (int)AppSettingsSourceSection.None);
 
             // Source is set only together with IsSuccess, so any other value means neither lookup
             // found a non-empty string.
@@ -374,10 +374,9 @@ namespace ConfigurationBridge.Configuration.Intermediaries
             }
             // A second attempt is made only when a fallback name was supplied; without one the
             // method returns null after the warning.
-            var primaryLookupFailed = !String.IsNullOrEmpty(fallbackConnectionStringName);
             Log.Warning("{Class}::{Method}: Failed to get ConnectionString from Env (\"{EnvKey}\") or Config (\"{ConfigKey}\")",
                                 MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name, variableAsStringResult.Env, envOrKey);
-            if (primaryLookupFailed)
+            if (!String.IsNullOrEmpty(fallbackConnectionStringName))
             {
                 Log.Information("{Class}::{Method}: Trying to fall back to key \"{Key}\"",
                     MethodBase.GetCurrentMethod().DeclaringType.Name, MethodBase.GetCurrentMethod().Name,
@@ -440,16 +439,14 @@ namespace ConfigurationBridge.Configuration.Intermediaries
             var variableAsStringResult = new VariableAsStringResult();
             try
             {
-                var appSettingsSourceSection = (AppSettingsSourceSection)(appSettingsSourceSectionNr < 1
-                    ? 1
-                    : appSettingsSourceSectionNr);
+                var appSettingsSourceSection = appSettingsSourceSectionNr < (int)AppSettingsSourceSection.AppSettings
+                    ? AppSettingsSourceSection.AppSettings
+                    : (AppSettingsSourceSection)appSettingsSourceSectionNr;
 
-                var environmentVariableContainsConfigSection =
-                    envOrKey.Contains(
-                        ":");
+                var environmentVariableContainsConfigSection = envOrKey.Contains(":");
                 // The environment is read only in the first pass; later section passes look at
                 // configuration only.
-                var needsRecursion = (int)appSettingsSourceSection > 1;
+                var isLaterSectionPass = appSettingsSourceSection > AppSettingsSourceSection.AppSettings;
 
                 variableAsStringResult.QualifiedConfigKey = environmentVariableContainsConfigSection
                     ? envOrKey
@@ -475,14 +472,14 @@ namespace ConfigurationBridge.Configuration.Intermediaries
                                                           variableAsStringResult.MappingConfigKey));
                 // A mapped key replaces the derived environment name entirely; the environment is
                 // then read under the mapped name only.
-                var mappedConfigurationKey = variableAsStringResult.IsKeyMapped
+                var environmentVariableName = variableAsStringResult.IsKeyMapped
                     ? ConfToEnvMapping[variableAsStringResult.MappingConfigKey]
                     : variableAsStringResult.Env;
-                var mappedConfToEnv = needsRecursion
+                var environmentValue = isLaterSectionPass
                     ? null
-                    : Environment.GetEnvironmentVariable(mappedConfigurationKey);
+                    : Environment.GetEnvironmentVariable(environmentVariableName);
 
-                if (String.IsNullOrEmpty(mappedConfToEnv))
+                if (String.IsNullOrEmpty(environmentValue))
                 {
                     if (Configuration != null)
                     {
@@ -511,7 +508,7 @@ namespace ConfigurationBridge.Configuration.Intermediaries
                 }
                 else
                 {
-                    variableAsStringResult.ResultString = mappedConfToEnv;
+                    variableAsStringResult.ResultString = environmentValue;
                     variableAsStringResult.Source = VariableAsStringResultSource.Environment;
                     variableAsStringResult.IsSuccess = true;
                 }
@@ -521,7 +518,7 @@ namespace ConfigurationBridge.Configuration.Intermediaries
                 if (!variableAsStringResult.IsSuccess
                     && variableAsStringResult.ErrorCode == 0
                     && !environmentVariableContainsConfigSection
-                    && (int)appSettingsSourceSection < 4)
+                    && appSettingsSourceSection < AppSettingsSourceSection.AppSettingsDefaults)
                 {
                     return GetEnvironmentOrConfigurationVariableResultString(envOrKey,
                         (int)appSettingsSourceSection + 1);
