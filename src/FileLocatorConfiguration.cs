@@ -92,18 +92,18 @@ namespace ConfigurationBridge.Configuration.Intermediaries
         public string GetManagementDir()
         {
             // Absolute path
-            var envExplicitAppBaseDir =
+            var envExplicitManagementDir =
                 this.ConfigurationHandler.GetEnvironmentOrConfigurationVariable<String>("managementDir",
                     AppSettingsSourceSection.None);
-            if (!String.IsNullOrEmpty(envExplicitAppBaseDir))
+            if (!String.IsNullOrEmpty(envExplicitManagementDir))
             {
-                if (Regex.IsMatch(envExplicitAppBaseDir, @"^(?:\w:|\/|\\)", RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(envExplicitManagementDir, @"^(?:\w:|\/|\\)", RegexOptions.IgnoreCase))
                 {
-                    return $"{envExplicitAppBaseDir.TrimEnd('/', '\\')}{Path.DirectorySeparatorChar}";
+                    return $"{envExplicitManagementDir.TrimEnd('/', '\\')}{Path.DirectorySeparatorChar}";
                 }
                 else
                 {
-                    return $"{Path.Combine(ApplicationBaseDir, envExplicitAppBaseDir)}{Path.DirectorySeparatorChar}";
+                    return $"{Path.Combine(ApplicationBaseDir, envExplicitManagementDir)}{Path.DirectorySeparatorChar}";
                 }
             }
 
@@ -135,18 +135,18 @@ namespace ConfigurationBridge.Configuration.Intermediaries
         public string GetRenderedContentBaseDir()
         {
             // Absolute path
-            var envExplicitAppBaseDir =
+            var envExplicitRenderedContentBaseDir =
                 this.ConfigurationHandler.GetEnvironmentOrConfigurationVariable<String>(
                     "renderedContentBaseDir", AppSettingsSourceSection.None);
-            if (!String.IsNullOrEmpty(envExplicitAppBaseDir))
+            if (!String.IsNullOrEmpty(envExplicitRenderedContentBaseDir))
             {
-                if (Regex.IsMatch(envExplicitAppBaseDir, @"^(?:\w:|\/|\\)", RegexOptions.IgnoreCase))
+                if (Regex.IsMatch(envExplicitRenderedContentBaseDir, @"^(?:\w:|\/|\\)", RegexOptions.IgnoreCase))
                 {
-                    return $"{envExplicitAppBaseDir.TrimEnd('/', '\\')}{Path.DirectorySeparatorChar}";
+                    return $"{envExplicitRenderedContentBaseDir.TrimEnd('/', '\\')}{Path.DirectorySeparatorChar}";
                 }
                 else
                 {
-                    return $"{Path.Combine(ApplicationBaseDir, envExplicitAppBaseDir)}{Path.DirectorySeparatorChar}";
+                    return $"{Path.Combine(ApplicationBaseDir, envExplicitRenderedContentBaseDir)}{Path.DirectorySeparatorChar}";
                 }
             }
 
